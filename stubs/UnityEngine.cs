@@ -43,6 +43,11 @@ namespace UnityEngine
         public static float deltaTime, time;
     }
 
+    public static class Mathf
+    {
+        public static float Max(float a, float b) => System.Math.Max(a, b);
+    }
+
     public static class Random
     {
         private static readonly System.Random random = new System.Random();

@@ -166,6 +166,7 @@ namespace GalaxtShooter
         }
         public void EnableTripleShot()
         {
+            endTripleshot = Mathf.Max(endTripleshot, 10f);
             tripleShot = true;
         }
            
