@@ -75,8 +75,7 @@ namespace GalaxtShooter
         }
 
         /// <summary>
-        /// Not called from the shown code; its name fits a call from an animation event at the end
-        /// of the death clip.
+        /// Called by an animation event at the end of the death clip.
         /// </summary>
         private void DestroyEnemy()
         {
