@@ -11,8 +11,8 @@ namespace GalaxtShooter
         [Header("User Props")]
         [SerializeField]private float speed = 5f;
         /// <summary>
-        /// Counts down only while triple shot is active; it starts at 20 seconds, but each later
-        /// grant lasts 10 seconds.
+        /// Counts down only while triple shot is active; it starts at 20 seconds, and each later
+        /// pickup raises it to at least 10 seconds.
         /// </summary>
         [SerializeField]private float endTripleshot = 20f;
 
